@@ -122,11 +122,9 @@ public static class Start
         return b;
     }
 
-    static AudioSource Sounder(GameObject o, string clip)
+    static void Sounder(GameObject o, string clip)
     {
-        AudioSource s = o.AddComponent<AudioSource>();
-        s.clip = clip == null ? null : new AudioClip(clip);
-        return s;
+        o.AddComponent<AudioSource>().clip = new AudioClip(clip);
     }
 
     static Slider Bar(string name, float value, bool active = true)
@@ -191,14 +189,14 @@ public static class Start
         GameObject o = Make("Player");
         o.tag = "Player";
         Player p = o.AddComponent<Player>();
-        Sounder(o, null);
+        o.AddComponent<AudioSource>();
         o.AddComponent<CharacterController>();
         o.AddComponent<Animator>().behaviours.Add(new SetCanAttack());
         p.moveSpeed = 5f;
         p.attack1 = Make("Attack1", o).AddComponent<SphereCollider>();
         p.attack2 = Make("Attack2", o).AddComponent<CapsuleCollider>();
         p.attack1.enabled = p.attack2.enabled = false;
-        p.footSounder = Sounder(Make("Feet", o), null);
+        p.footSounder = Make("Feet", o).AddComponent<AudioSource>();
         p.footsteps = new[] { new AudioClip("Step1"), new AudioClip("Step2") };
         p.attackSounds = new[] { new AudioClip("Hit1"), new AudioClip("Hit2") };
         p.dieSound = new AudioClip("Die");
