@@ -193,7 +193,7 @@ public class GameManager : MonoBehaviour
         // healthTimer is in slider units per second. At 0.02, the full bar of 1 that a kill
         // restores drains in 50 seconds.
         healthSlider.value -= healthTimer * Time.deltaTime;
-        if (healthSlider.value < 0f || playerTransform.position.y < respawnPos)
+        if (healthSlider.value <= 0f || playerTransform.position.y < respawnPos)
             GameFinished(false, "DEAD!");
 
         if (Input.GetKeyDown(KeyCode.Escape))

@@ -26,10 +26,11 @@ namespace UnityEngine.UI
         public string text = "";
     }
 
-    /// <summary>Keeps any value: nothing clamps it.</summary>
+    /// <summary>Clamps its value to its range, 0 to 1, as the engine's slider does.</summary>
     public class Slider : Behaviour
     {
-        public float value;
+        float current;
+        public float value { get => current; set => current = Mathf.Clamp(value, 0f, 1f); }
     }
 
     public class Button : Behaviour
