@@ -20,8 +20,7 @@ public class Main : MonoBehaviour
         // Ads are shown only after at least one level has been won.
         if (levelLock > 1)
         {
-            GameObject obError = GameObject.Find("Ads");
-            obError.GetComponent<Ads>().Show();
+            GameObject.Find("Ads").GetComponent<Ads>().Show();
         }
     }
 

@@ -6,13 +6,13 @@ using UnityEngine;
 /// </summary>
 public class SetCanAttack : StateMachineBehaviour
 {
-    Player plyr;
+    Player player;
     void Awake()
 	{
-        plyr = FindObjectOfType<Player>();
+        player = FindObjectOfType<Player>();
 	}
     override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        plyr.canAttack = true;
+        player.canAttack = true;
     }
 }
