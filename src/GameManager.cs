@@ -71,7 +71,7 @@ public class GameManager : MonoBehaviour
     private int currentLevel;
 
     GameObject playerObject;
-    GamePositions posser;
+    GamePositions positions;
     Transform playerTransform;
     float respawnPos;
 
@@ -87,18 +87,18 @@ public class GameManager : MonoBehaviour
             // Cases are grouped by scene: 1, 4, 7 and 10 load Level1; 2, 5, 8 and 11 load Level2;
             // 3, 6, 9 and 12 load Level3 (see Levels.GoLevel). Each case takes its position and
             // heading from that scene's area.
-            case 1: SetStats(Mode.Collect, 0, 50, 0.01f, 20, 30, 5f, 3, posser.VillagePos(2), posser.VillageDir(2)); break;
-            case 4: SetStats(Mode.KillPeople, 15, 170, 0.02f, 15, 35, 3f, 0, posser.VillagePos(3), posser.VillageDir(3)); break;
-            case 7: SetStats(Mode.Collect, 0, 50, 0.03f, 15, 20, 5f, 9, posser.VillagePos(4), posser.VillageDir(4)); break;
-            case 10: SetStats(Mode.KillPeople, 30, 190, 0.03f, 10, 30, 5f, 0, posser.VillagePos(5), posser.VillageDir(5)); break;
-            case 2: SetStats(Mode.KillPeople, 10, 150, 0.01f, 10, 25, 4f, 0, posser.CavePos(5), posser.CaveDir(5)); break;
-            case 5: SetStats(Mode.Collect, 0, 50, 0.02f, 15, 25, 9f, 7, posser.CavePos(4), posser.CaveDir(4)); break;
-            case 8: SetStats(Mode.KillPeople, 25, 170, 0.03f, 5, 30, 3f, 0, posser.CavePos(3), posser.CaveDir(3)); break;
-            case 11: SetStats(Mode.Collect, 0, 50, 0.04f, 10, 20, 8f, 13, posser.CavePos(2), posser.CaveDir(2)); break;
-            case 3: SetStats(Mode.Collect, 0, 50, 0.01f, 15, 25, 7f, 5, posser.SnowPos(3), posser.SnowDir(3)); break;
-            case 6: SetStats(Mode.KillPeople, 20, 180, 0.02f, 10, 20, 5f, 0, posser.SnowPos(1), posser.SnowDir(1)); break;
-            case 9: SetStats(Mode.Collect, 0, 50, 0.03f, 10, 20, 9f, 11, posser.SnowPos(6), posser.SnowDir(6)); break;
-            case 12: SetStats(Mode.KillPeople, 35, 200, 0.04f, 15, 25, 4f, 0, posser.SnowPos(5), posser.SnowDir(5)); break;
+            case 1: SetStats(Mode.Collect, 0, 50, 0.01f, 20, 30, 5f, 3, positions.VillagePos(2), positions.VillageDir(2)); break;
+            case 4: SetStats(Mode.KillPeople, 15, 170, 0.02f, 15, 35, 3f, 0, positions.VillagePos(3), positions.VillageDir(3)); break;
+            case 7: SetStats(Mode.Collect, 0, 50, 0.03f, 15, 20, 5f, 9, positions.VillagePos(4), positions.VillageDir(4)); break;
+            case 10: SetStats(Mode.KillPeople, 30, 190, 0.03f, 10, 30, 5f, 0, positions.VillagePos(5), positions.VillageDir(5)); break;
+            case 2: SetStats(Mode.KillPeople, 10, 150, 0.01f, 10, 25, 4f, 0, positions.CavePos(5), positions.CaveDir(5)); break;
+            case 5: SetStats(Mode.Collect, 0, 50, 0.02f, 15, 25, 9f, 7, positions.CavePos(4), positions.CaveDir(4)); break;
+            case 8: SetStats(Mode.KillPeople, 25, 170, 0.03f, 5, 30, 3f, 0, positions.CavePos(3), positions.CaveDir(3)); break;
+            case 11: SetStats(Mode.Collect, 0, 50, 0.04f, 10, 20, 8f, 13, positions.CavePos(2), positions.CaveDir(2)); break;
+            case 3: SetStats(Mode.Collect, 0, 50, 0.01f, 15, 25, 7f, 5, positions.SnowPos(3), positions.SnowDir(3)); break;
+            case 6: SetStats(Mode.KillPeople, 20, 180, 0.02f, 10, 20, 5f, 0, positions.SnowPos(1), positions.SnowDir(1)); break;
+            case 9: SetStats(Mode.Collect, 0, 50, 0.03f, 10, 20, 9f, 11, positions.SnowPos(6), positions.SnowDir(6)); break;
+            case 12: SetStats(Mode.KillPeople, 35, 200, 0.04f, 15, 25, 4f, 0, positions.SnowPos(5), positions.SnowDir(5)); break;
             default: break;
         }
     }
@@ -117,7 +117,7 @@ public class GameManager : MonoBehaviour
 
         playerObject.transform.position = pos;
         playerObject.transform.eulerAngles = new Vector3(0, transformY, 0);
-        if (mod == Mode.Collect) posser.EnableCoins(CoinCount);
+        if (mod == Mode.Collect) positions.EnableCoins(CoinCount);
 
         Camera.main.transform.parent = null;
     }
@@ -140,8 +140,8 @@ public class GameManager : MonoBehaviour
         attack2Button.onClick.AddListener(p.Attack2);
 
         sounder = GetComponent<AudioSource>();
-        // This must come before SetLevel, because SetStats calls posser.
-        posser = GetComponent<GamePositions>();
+        // This must come before SetLevel, because SetStats calls positions.
+        positions = GetComponent<GamePositions>();
 
         SetLevel();
 
@@ -208,11 +208,11 @@ public class GameManager : MonoBehaviour
     IEnumerator SetTimer()
     {
         yield return new WaitForSeconds(2.0f);
-        int tempTimerValue = killTime * 5 - 1;
-        for (int i = tempTimerValue - 1; i > -1; i--)
+        int timerSteps = killTime * 5 - 1;
+        for (int i = timerSteps - 1; i > -1; i--)
         {
             yield return new WaitForSeconds(0.2f);
-            timeSlider.value = (float)i / tempTimerValue;
+            timeSlider.value = (float)i / timerSteps;
         }
         GameFinished(false, "TIME'S UP!");
     }
