@@ -91,9 +91,7 @@ public class Player : MonoBehaviour
         if (input != Vector2.zero)
         {
             if (sprinting) speed += 0.5f;
-            _rotation = Quaternion.LookRotation(targetDirection, Vector3.up);
-            Vector3 v = targetDirection.normalized;
-            _rotation = Quaternion.LookRotation(v);
+            _rotation = Quaternion.LookRotation(targetDirection.normalized);
             // Each frame the rotation turns by a fraction of the remaining angle: 6 × 0.016 ≈ 0.1
             // at 60 fps.
             transform.rotation = Quaternion.Slerp(transform.rotation, _rotation, rotationSpeed * Time.deltaTime);
@@ -139,8 +137,7 @@ public class Player : MonoBehaviour
             Vector3 v = tpCamera.transform.TransformDirection(Vector3.forward);
             v.y = 0f;
             Vector3 right = tpCamera.transform.TransformDirection(Vector3.right);
-            Vector3 w = (input.x * right) + (input.y * v);
-            return w;
+            return (input.x * right) + (input.y * v);
         }
     }
 

@@ -69,8 +69,8 @@ namespace UnityEngine
         public static Quaternion Euler(float x, float y, float z) =>
             AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
 
-        /// <summary>Looks along forward with world up, the only up the scripts pass.</summary>
-        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards = default)
+        /// <summary>Looks along forward with world up.</summary>
+        public static Quaternion LookRotation(Vector3 forward)
         {
             float flat = MathF.Sqrt(forward.x * forward.x + forward.z * forward.z);
             return Euler(-MathF.Atan2(forward.y, flat) * 180f / MathF.PI, MathF.Atan2(forward.x, forward.z) * 180f / MathF.PI, 0f);
