@@ -72,7 +72,7 @@ public class PlayTests
     static Animator Animator => Obj("Player").GetComponent<Animator>();
 
     [Fact]
-    public void M1_FirstStartUnlocksOnlyLevelOne()
+    public void FirstStartUnlocksOnlyLevelOne()
     {
         Fresh();
         Assert.Equal(1, Pref("LizardWarriorLock"));
@@ -83,7 +83,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void M2_AdShowsOnceALevelIsWon()
+    public void AdShowsOnceALevelIsWon()
     {
         Assert.DoesNotContain("ad", Fresh());
         Assert.DoesNotContain("ad", Fresh(1));
@@ -91,14 +91,14 @@ public class PlayTests
     }
 
     [Fact]
-    public void M3_PlayOpensTheLevelSelect()
+    public void PlayOpensTheLevelSelect()
     {
         Fresh();
         Assert.Equal(new[] { "sound Click", "scene 1Levels" }, Run("click Play"));
     }
 
     [Fact]
-    public void M4_SoundMutesAndUnmutes()
+    public void SoundMutesAndUnmutes()
     {
         Fresh();
         Assert.False(Shown("SoundX"));
@@ -111,14 +111,14 @@ public class PlayTests
     }
 
     [Fact]
-    public void M5_MoreGamesOpensTheStore()
+    public void MoreGamesOpensTheStore()
     {
         Fresh();
         Assert.Equal(new[] { "url market://search?q=pub:ixrono" }, Run("click More"));
     }
 
     [Fact]
-    public void M6_ExitQuitsTheStart()
+    public void ExitQuitsTheStart()
     {
         File.Delete("playerprefs.txt");
         Console.SetOut(output);
@@ -128,7 +128,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void L1_OnlyUnlockedLevelsCanBePressed()
+    public void OnlyUnlockedLevelsCanBePressed()
     {
         Fresh(3);
         Run("click Play");
@@ -142,7 +142,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void L2_TabsSwitchAreas()
+    public void TabsSwitchAreas()
     {
         Fresh(3);
         Run("click Play");
@@ -162,7 +162,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void L3_ChoosingALevelSavesItAndOpensItsScene()
+    public void ChoosingALevelSavesItAndOpensItsScene()
     {
         for (int n = 1; n <= 12; n++)
         {
@@ -174,7 +174,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void L4_EscapeGoesBackToTheMenu()
+    public void EscapeGoesBackToTheMenu()
     {
         Fresh();
         Run("click Play");
@@ -182,7 +182,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void G1_TheSavedLevelSetsUpTheScene()
+    public void TheSavedLevelSetsUpTheScene()
     {
         Level(1);
         GameManager manager = Obj("Manager").GetComponent<GameManager>();
@@ -205,7 +205,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void G2_CollectingEveryCoinWins()
+    public void CollectingEveryCoinWins()
     {
         Level(1);
         string[] coins = GameObject.FindGameObjectsWithTag("Collect").Select(c => c.name).ToArray();
@@ -217,7 +217,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void G3_KillingEnoughPeopleWins()
+    public void KillingEnoughPeopleWins()
     {
         Level(2);
         Run("wait 10", "event EnableAttack1 1");
@@ -233,7 +233,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void G4_TheClockRunsOutInAKillLevel()
+    public void TheClockRunsOutInAKillLevel()
     {
         Level(2);
         Run("wait 1.9");
@@ -248,7 +248,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void G5_EnemiesSpawnNearPathsUpToTheCapAndAreReused()
+    public void EnemiesSpawnNearPathsUpToTheCapAndAreReused()
     {
         Level(2);
         Vector3[] paths = GameObject.FindGameObjectsWithTag("Path").Select(p => p.transform.position).ToArray();
@@ -267,7 +267,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void G6_HealthRunsOutOrThePlayerFalls()
+    public void HealthRunsOutOrThePlayerFalls()
     {
         Level(11);
         Run("wait 24.9");
@@ -281,7 +281,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void G7_PauseStopsTime()
+    public void PauseStopsTime()
     {
         Level(2);
         Run("wait 3", "click Pause");
@@ -301,7 +301,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void G8_TheEndShowsOnceAndUnlocks()
+    public void TheEndShowsOnceAndUnlocks()
     {
         Level(1, 1);
         CollectAll();
@@ -322,7 +322,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void G9_AfterTheEndTheButtonsLeave()
+    public void AfterTheEndTheButtonsLeave()
     {
         Level(1, 1);
         CollectAll();
@@ -380,7 +380,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void P1_MovingGoesTheCamerasWay()
+    public void MovingGoesTheCamerasWay()
     {
         Level(1);
         Run("axis Vertical 1", "wait 1");
@@ -398,7 +398,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void P2_SprintAddsHalfWhileHeld()
+    public void SprintAddsHalfWhileHeld()
     {
         Level(1);
         Run("axis Vertical 1", "wait 1", "pointer enter Sprint");
@@ -411,7 +411,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void P3_LookingTurnsTheCameraAroundThePlayer()
+    public void LookingTurnsTheCameraAroundThePlayer()
     {
         Level(1);
         TPCamera camera = Obj("Camera").GetComponent<TPCamera>();
@@ -424,7 +424,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void P4_AttacksWaitForTheAnimator()
+    public void AttacksWaitForTheAnimator()
     {
         Level(1);
         Assert.Equal(new[] { "animation Attack0", "sound Hit1" }, Run("click AttackButton1"));
@@ -439,7 +439,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void P5_FootstepsAtMostEveryThirdOfASecond()
+    public void FootstepsAtMostEveryThirdOfASecond()
     {
         Level(1);
         Assert.StartsWith("sound Step", Assert.Single(Run("event PlayFootStep")));
